@@ -546,6 +546,7 @@ public class Ball1 : MonoBehaviour
 		// release. VelocityChange applies the vector as a speed change regardless of mass.
 		if(lancio==1 && temp_anim2>0.25){
 			lancio=2;
+			SetThrown();
 			// The float range truncates to 0 or 1, so one of sounds 10 or 11 is picked.
 			int kk=(int)Random.Range(0.01f,1.99f);
 			suona_effetto(10+kk,0.2f,1);
@@ -670,6 +671,8 @@ public class Ball1 : MonoBehaviour
 			}
 			score=score+punti_tiro;
 			
+			if(OnGoal!=null) OnGoal(distance, maxHeight, floored, clear, special);
+			
 			attiva_visione=15;
 			
 			
@@ -684,6 +687,12 @@ public class Ball1 : MonoBehaviour
 	}
 	
 	
+	void SetFailed ()
+	{
+		if(!failed && OnFail!=null) OnFail();
+		failed = true;
+	}
+	
 	void OnTriggerStay (Collider other)
 	{
 		if(other.gameObject.name == "PlayZone")
@@ -693,7 +702,7 @@ public class Ball1 : MonoBehaviour
 			// A throw fails if it sinks 2 units below the ring with vertical speed under 3,
 			// without having reached trigger2.
 			if(transform.position.y < ring.transform.position.y - 2 && velocity < 3 && !passed2)
-				failed = true; 
+				SetFailed(); 
 		}
 	}
 	
@@ -719,7 +728,7 @@ public class Ball1 : MonoBehaviour
 				// A goal needs trigger1 before trigger2. Drag proportional to speed slows the ball
 				// through the net and is cleared when it leaves trigger2.
 				if(passed1) thisRigidbody.drag = thisRigidbody.velocity.magnitude / 2;
-				else failed = true;
+				else SetFailed();
 				break;
 		}
 	}
