@@ -10,7 +10,7 @@ using UnityEngine;
 public class Esempio
 {
 	public const float passo=0.02f;
-	public static List<string> eventi=new List<string>();
+	static List<string> eventi=new List<string>();
 	public Ball1 palla;
 	public bool finito;
 	List<string> suoni=new List<string>();
