@@ -76,8 +76,14 @@ public class Esempio
 		palla.net=net.AddComponent<Cloth>();
 		new GameObject("pubblicita_chart").AddComponent<Pubblicita>().palla=palla;
 		
-		foreach(GameObject oggetto in GameObject.scene.ToList()){oggetto.SendMessage("Awake");}
-		foreach(GameObject oggetto in GameObject.scene.ToList()){oggetto.SendMessage("OnEnable");}
+		manda("Awake");
+		manda("OnEnable");
+	}
+	
+	// Come il motore, manda il messaggio agli script di tutti gli oggetti della scena.
+	static void manda(string messaggio)
+	{
+		foreach(GameObject oggetto in GameObject.scene.ToList()){oggetto.SendMessage(messaggio);}
 	}
 	
 	public void fotogramma()
@@ -86,7 +92,7 @@ public class Esempio
 		Screen.height=720;
 		Time.deltaTime=passo;
 		Time.time=Time.time+passo;
-		foreach(GameObject oggetto in GameObject.scene.ToList()){oggetto.SendMessage("Update");}
+		manda("Update");
 		Physics.Simulate(passo);
 		foreach(AudioSource s in AudioSource.played)
 		{
