@@ -125,7 +125,7 @@ public class Ball1 : MonoBehaviour
 		// carica tiri del livello
 		numero_livello=PlayerPrefs.GetInt("livello");
 		// tiri per livello
-		for(int i=0;i<23;i++)
+		for(int i=0;i<40;i++)
 		{
 			pos_tiro[i]=5.0f+(numero_livello * 0.45f);
 			tiri_livello[i]=(int)(4.0f+(i*0.5f));
@@ -605,12 +605,12 @@ public class Ball1 : MonoBehaviour
 			fine_livello=90;
 			suona_effetto(13,1f,1);
 		}
-		// At the end of the countdown the next level is unlocked and selected. The scene reloads,
-		// and "pubblicita" = 10 is picked up by Awake.
+		// At the end of the countdown the next level is unlocked and selected; the last level (39)
+		// stays selected. The scene reloads, and "pubblicita" = 10 is picked up by Awake.
 		if(fine_livello==1)
 		{
 			PlayerPrefs.SetInt("sblocco"+(numero_livello+1) ,  1);
-			PlayerPrefs.SetInt("livello" ,  (numero_livello+1));
+			if(numero_livello<39){PlayerPrefs.SetInt("livello" ,  (numero_livello+1));}
 			PlayerPrefs.SetInt("pubblicita" ,10 );
 			Application.LoadLevel("gioco");
 		}

@@ -234,6 +234,17 @@ public class LavoriTests
 	}
 
 	[Fact]
+	public void Job9_LevelsPastTheExplicitTablesHaveTargetsAndTheLastStays()
+	{
+		avvia(39);
+		Assert.Contains("text \"TO NEXT LEVEL 22/23\"",schermo);
+		for(int i=0;i<22;i++){tira(-14.5f,9);}
+		finche("text \"LEVEL 40\"");
+		Assert.Equal(39,PlayerPrefs.GetInt("livello"));
+		Assert.Contains("text \"0 / 22\"",schermo);
+	}
+
+	[Fact]
 	public void Job10_TrainingScoresByDistanceAndHeight()
 	{
 		PlayerPrefs.SetInt("best_score",7);
