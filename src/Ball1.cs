@@ -796,8 +796,8 @@ public class Ball1 : MonoBehaviour
 	    // (0.05 s) after release.
 	    for(int i=3; i< (palle_quante); i++)
 	    {
-			float posx=(speed * time * Mathf.Cos(angle*0.017453292f));
-			float posy=(speed * time * Mathf.Sin(angle*0.017453292f) - Physics2D.gravity.magnitude * time*time/2.0f);
+			float posx=(speed * time * Mathf.Cos(angle*Mathf.Deg2Rad));
+			float posy=(speed * time * Mathf.Sin(angle*Mathf.Deg2Rad) - Physics2D.gravity.magnitude * time*time/2.0f);
 
 			Vector3 newpos = new Vector3(startPos.x+posx+g,startPos.y+posy,0);
 			

@@ -61,6 +61,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)System.Math.PI;
+		public const float Deg2Rad = PI / 180;
 
 		public static float Abs (float f) => System.Math.Abs(f);
 		public static float Sqrt (float f) => (float)System.Math.Sqrt(f);
