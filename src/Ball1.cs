@@ -294,8 +294,7 @@ public class Ball1 : MonoBehaviour
 		risoluzione_x=Screen.width;	
 		risoluzione_y=Screen.height;
 		
-		float temp_x=risoluzione_x;
-		float temp_rapporto=temp_x/risoluzione_y;
+		float temp_rapporto=risoluzione_x/risoluzione_y;
 		// These compare the screen aspect to 4:3. At 16:9, 1.778 / 1.333 = 1.333 and 1.778 − 1.333
 		// = 0.444. The difference widens HUD offsets and zoom.
 		spostamento_sx=temp_rapporto/(1.3333334f);
@@ -500,8 +499,7 @@ public class Ball1 : MonoBehaviour
 			float ay=mousepos.y-transform.position.y;
 			// Force points opposite the drag and is scaled by 2.5. Dragging 2 left and 1 below the
 			// ball gives (5, 2.5), a shot up and to the right.
-			Vector3 dista = new Vector3(ax,ay,0)* -2.5f;
-			forceVector = dista;
+			forceVector = new Vector3(ax,ay,0)* -2.5f;
 			tempo_floor=35;
 		}		
 		// aggiorna posizione palla	
@@ -516,8 +514,7 @@ public class Ball1 : MonoBehaviour
 		}
 				
 	    Vector3 startPos = transform.position;
-		float PosiionY =transform.position.y;
-	    if(massima_altezza<PosiionY){massima_altezza=PosiionY;}
+	    if(massima_altezza<startPos.y){massima_altezza=startPos.y;}
 	    UpdateTrajectory(startPos, forceVector);
 				
 		// lancio palla effettuato - animazione di tiro		
@@ -781,8 +778,7 @@ public class Ball1 : MonoBehaviour
 		if(Mathf.Abs(forceVector.x)<0.02 || fase_menu==1){g=200;}
 		
 		for(int i=0; i<max_numero; i++){
-			Vector3 palla_fuori=new Vector3(200,0,0);
-			palle[i].transform.position =palla_fuori;
+			palle[i].transform.position =new Vector3(200,0,0);
 		}
 
 		
