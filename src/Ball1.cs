@@ -488,11 +488,11 @@ public class Ball1 : MonoBehaviour
 	{
 		controllo_risoluzione();
 		
-		float tempaa=Input.mousePosition.y;
+		float mouse_y=Input.mousePosition.y;
 		
 		attesa_lancio=attesa_lancio-1;
 		// lancio utente
-		if(Input.GetMouseButton(0) && lancio==0 && tempaa < risoluzione_y*0.5f && fase_menu==0 && attesa_lancio<0){
+		if(Input.GetMouseButton(0) && lancio==0 && mouse_y < risoluzione_y*0.5f && fase_menu==0 && attesa_lancio<0){
 			forceVector = new Vector3(0,0,0);
 		    Vector3 mousepos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			float ax=mousepos.x-transform.position.x;
@@ -518,7 +518,7 @@ public class Ball1 : MonoBehaviour
 	    UpdateTrajectory(startPos, forceVector);
 				
 		// lancio palla effettuato - animazione di tiro		
-		if(Input.GetMouseButtonUp(0) && lancio==0 && tempaa < risoluzione_y*0.5f && fase_menu==0  && palloni_rimasti>0 && attesa_lancio<0)
+		if(Input.GetMouseButtonUp(0) && lancio==0 && mouse_y < risoluzione_y*0.5f && fase_menu==0  && palloni_rimasti>0 && attesa_lancio<0)
 		{
 			lancio=1;
 			func_anim_shot();
@@ -538,15 +538,15 @@ public class Ball1 : MonoBehaviour
 			}
 		}
 		
-		float temp_anim2=fede.GetComponent<Animation>()["jumpShot"].normalizedTime;
+		float tempo_anim_tiro=fede.GetComponent<Animation>()["jumpShot"].normalizedTime;
 		// The ball leaves the hand 25% into the jumpShot clip. The ball count drops here, not on
 		// release. VelocityChange applies the vector as a speed change regardless of mass.
-		if(lancio==1 && temp_anim2>0.25){
+		if(lancio==1 && tempo_anim_tiro>0.25){
 			lancio=2;
 			SetThrown();
 			// The float range truncates to 0 or 1, so one of sounds 10 or 11 is picked.
-			int kk=(int)Random.Range(0.01f,1.99f);
-			suona_effetto(10+kk,0.2f,1);
+			int quale_suono=(int)Random.Range(0.01f,1.99f);
+			suona_effetto(10+quale_suono,0.2f,1);
 			palloni_rimasti=palloni_rimasti-1;
 			thisRigidbody.AddForce(forceVector, ForceMode.VelocityChange);
     		thisRigidbody.AddTorque(0f, 0f, -30f);
@@ -555,14 +555,14 @@ public class Ball1 : MonoBehaviour
 			forceVector=new Vector3(0,0,0);
 			pos=new Vector3(0,0,0);
 		}
-		if(lancio==2 && temp_anim2>0.95){
+		if(lancio==2 && tempo_anim_tiro>0.95){
 			func_anim_idle();
 		}
 		
 		fede.transform.position=new Vector3(posizione_x_ball+0.63f,-3.26f,0);
 		
 		// At x = 8 the camera centres at (−7.1 + 8) · 0.5 = 0.45.
-		float qqv=(-7.1f+posizione_x_ball)*0.5f;
+		float temp_cam_x=(-7.1f+posizione_x_ball)*0.5f;
 
 		// Zoom follows the shooting spot: at x = 8, |−13.1 − 9| · 0.5 = 11.05, before the aspect
 		// term. The Lerp runs per frame, so the easing speed depends on frame rate.
@@ -574,7 +574,7 @@ public class Ball1 : MonoBehaviour
 		
 		cam.GetComponent<Camera>().orthographicSize=cam_zoom;
 
-		cam_x = Mathf.Lerp(cam_x, qqv,0.07f);		
+		cam_x = Mathf.Lerp(cam_x, temp_cam_x,0.07f);		
 		cam_y= Mathf.Lerp(cam_y, 3.51f+((posizione_x_ball-2)*0.27f)+(spostamento_sx2*-2.5f) ,0.1f);		
 		cam.transform.position=new Vector3(cam_x,cam_y,20);	
 		
@@ -774,8 +774,8 @@ public class Ball1 : MonoBehaviour
 		// The dots are pushed 200 units along x once a throw starts (lancio 1 gives 200, lancio 2
 		// gives 400). They are also pushed away when the aim has almost no x component or the menu
 		// is open. Only while aiming with lancio 0 is the arc drawn in place.
-		int g= 200*lancio;
-		if(Mathf.Abs(forceVector.x)<0.02 || fase_menu==1){g=200;}
+		int spostamento_palle= 200*lancio;
+		if(Mathf.Abs(forceVector.x)<0.02 || fase_menu==1){spostamento_palle=200;}
 		
 		for(int i=0; i<max_numero; i++){
 			palle[i].transform.position =new Vector3(200,0,0);
@@ -795,7 +795,7 @@ public class Ball1 : MonoBehaviour
 			float posx=(speed * time * Mathf.Cos(angle*Mathf.Deg2Rad));
 			float posy=(speed * time * Mathf.Sin(angle*Mathf.Deg2Rad) - Physics2D.gravity.magnitude * time*time/2.0f);
 
-			Vector3 newpos = new Vector3(startPos.x+posx+g,startPos.y+posy,0);
+			Vector3 newpos = new Vector3(startPos.x+posx+spostamento_palle,startPos.y+posy,0);
 			
 			// The arc stops once it passes left of 0.15·x − 1. Setting i to 1000 ends the loop,
 			// and any later dots stay parked from the loop above.
