@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Un test per lavoro di JOBS.md, giocato sulla scena e sui fotogrammi dell'esempio, come farebbe un giocatore.
+// Un test per lavoro del gioco, giocato sulla scena e sui fotogrammi dell'esempio, come farebbe un giocatore.
 public class LavoriTests
 {
 	Esempio gioco;
@@ -63,7 +63,7 @@ public class LavoriTests
 	static int conta(string testo,string parte) => Regex.Matches(testo,Regex.Escape(parte)).Count;
 
 	[Fact]
-	public void Job1_StartsTheLevelFromItsTables()
+	public void StartsTheLevelFromItsTables()
 	{
 		avvia(2);
 		Assert.Contains("text \"7\"",schermo);
@@ -80,7 +80,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job2_AimsOnlyInTheLowerHalfWithTheMenuClosed()
+	public void AimsOnlyInTheLowerHalfWithTheMenuClosed()
 	{
 		avvia(0);
 		esegui("down 300 600");
@@ -96,7 +96,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job3_TheBallLeavesTheHandAtAQuarterOfTheShot()
+	public void TheBallLeavesTheHandAtAQuarterOfTheShot()
 	{
 		avvia(0);
 		mira(-4.6f,7.8f);
@@ -112,7 +112,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job4_TheBallComesBackFromTheFloorOrAtRest()
+	public void TheBallComesBackFromTheFloorOrAtRest()
 	{
 		avvia(1);
 		int fotogrammi_dopo_il_pavimento(float vx,float vy)
@@ -131,7 +131,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job5_AGoalScoresOnceThroughTrigger1ThenTrigger2()
+	public void AGoalScoresOnceThroughTrigger1ThenTrigger2()
 	{
 		avvia(1);
 		mira(-6.4f,8);
@@ -150,7 +150,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job5_AThrowFailsIntoTrigger2FromTheSideOrSinkingInThePlayZone()
+	public void AThrowFailsIntoTrigger2FromTheSideOrSinkingInThePlayZone()
 	{
 		avvia(1);
 		string tiro=tira(-12,5.2f);
@@ -163,7 +163,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job6_ContactSoundsFollowTheSpeed()
+	public void ContactSoundsFollowTheSpeed()
 	{
 		avvia(0);
 		mira(-4.5f,7);
@@ -177,7 +177,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job7_ThePauseMenuResumesResetsAndGoesHome()
+	public void ThePauseMenuResumesResetsAndGoesHome()
 	{
 		avvia(0);
 		tira(-1,5);
@@ -197,7 +197,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job8_OutOfBallsATrailerGivesTwoBallsAndBlocksThrows()
+	public void OutOfBallsATrailerGivesTwoBallsAndBlocksThrows()
 	{
 		avvia(13);
 		for(int i=0;i<3;i++){tira(0,0.5f);}
@@ -220,7 +220,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job9_ALevelCompleteUnlocksTheNextAndReloads()
+	public void ALevelCompleteUnlocksTheNextAndReloads()
 	{
 		avvia(0);
 		string tiro=tira(-4.6f,7.8f);
@@ -234,7 +234,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job9_LevelsPastTheExplicitTablesHaveTargetsAndTheLastStays()
+	public void LevelsPastTheExplicitTablesHaveTargetsAndTheLastStays()
 	{
 		avvia(39);
 		Assert.Contains("text \"TO NEXT LEVEL 22/23\"",schermo);
@@ -245,7 +245,7 @@ public class LavoriTests
 	}
 
 	[Fact]
-	public void Job10_TrainingScoresByDistanceAndHeight()
+	public void TrainingScoresByDistanceAndHeight()
 	{
 		PlayerPrefs.SetInt("best_score",7);
 		avvia(0,1);
